@@ -1,0 +1,90 @@
+/*
+ * Persistent audio component. It survives scene loads, takes the required AudioSource, and in
+ * Awake reads the saved music and sound volumes from PlayerPrefs. Each volume defaults to 50 when
+ * nothing has been saved.
+ */
+using UnityEngine;
+
+
+[System.Serializable]
+[RequireComponent(typeof(AudioSource))]
+public class AudioManager : MonoSingleton<AudioManager>
+{
+    public GameObject oneShotPrefab;
+    public AudioClip MenuMusic;
+    public AudioClip LevelMusic;
+
+    AudioSource audioSource;
+
+    private float musicVolume;
+    private float soundVolume;
+
+    AudioSource _audioSource;
+
+    public float MusicVolume
+    {
+        get
+        {
+            return musicVolume;
+        }
+    }
+
+
+    public float SoundVolume
+    {
+        get
+        {
+            return soundVolume;
+        }
+    }
+
+    void Awake()
+    {
+        DontDestroyOnLoad(gameObject);
+        audioSource = gameObject.GetComponent<AudioSource>();
+        // RequireComponent only adds the source in the editor, so the code still warns if it is
+        // missing at runtime.
+        if (!audioSource)
+        {
+            Debug.LogWarning("Audio Manager has no Audio Source component attached!");
+        }
+
+        OnMusicVolumeChanged(PlayerPrefs.GetFloat("Music_Volume", 50f), false);
+        OnSoundVolumeChanged(PlayerPrefs.GetFloat("Sound_Volume", 50f), false);
+    }
+
+    void Start()
+    {
+
+    }
+
+    public void PlayMusic(AudioClip clip)
+    {
+    }
+
+    public void OnLevelWasLoaded(int level)
+    {
+    }
+
+    void Update()
+    {
+        if (_audioSource != null)
+        {
+            if (!_audioSource.loop && !_audioSource.isPlaying)
+            {
+            }
+        }
+    }
+
+    public void OnMusicVolumeChanged(float newVolume, bool record)
+    {
+    }
+
+    public void OnSoundVolumeChanged(float newValue, bool record)
+    {
+    }
+
+    void OnApplicationQuit()
+    {
+    }
+}

@@ -1,0 +1,11 @@
+/*
+ * Marker component whose gizmo hook draws nothing; it adds only a tagged transform.
+ */
+using UnityEngine;
+
+public class ControlPoint : MonoBehaviour
+{
+    void OnDrawGizmos()
+    {
+    }
+}
