@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Security.AccessControl;
-using Engine.Editor;
 using UnityEngine;
 using System;
 using System.Globalization;

@@ -27,6 +27,10 @@ public class AudioManager : MonoSingleton<AudioManager>
         {
             return musicVolume;
         }
+        set
+        {
+            OnMusicVolumeChanged(value, true);
+        }
     }
 
 
@@ -35,6 +39,10 @@ public class AudioManager : MonoSingleton<AudioManager>
         get
         {
             return soundVolume;
+        }
+        set
+        {
+            OnSoundVolumeChanged(value, true);
         }
     }
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Engine.Editor;
 using System;
 
 public class CampaignMenu : MonoBehaviour

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Engine.Editor;
 using System;
 using Random = UnityEngine.Random;
 

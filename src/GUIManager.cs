@@ -1,7 +1,5 @@
 using System.Collections;
-using Engine.Editor;
 using UnityEngine;
-using Engine.Game;
 
 public class GUIManager : MonoBehaviour
 {

@@ -16,8 +16,8 @@ public class SettingsPanel : PanelBase {
 	
 	private void Start () {
 		// Sliders are filled from the current volumes when the panel first starts.
-		MusicSlider.value = MasterAudioController.instance.MusicVolume;
-		SoundSlider.value = MasterAudioController.instance.SoundsVolume;
+		MusicSlider.value = AudioManager.instance.MusicVolume;
+		SoundSlider.value = AudioManager.instance.SoundVolume;
 	}
 	
 	/// <summary>
@@ -31,11 +31,11 @@ public class SettingsPanel : PanelBase {
 	
 	public void OnMusicSliderChange (float value) 
 	{
-		MasterAudioController.instance.MusicVolume = value;
+		AudioManager.instance.MusicVolume = value;
 	}
 	
 	public void OnSoundSliderChange (float value) 
 	{
-		MasterAudioController.instance.SoundsVolume = value;
+		AudioManager.instance.SoundVolume = value;
 	}
 }

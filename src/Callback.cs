@@ -1,0 +1,4 @@
+/// <summary>
+/// A plain notification.
+/// </summary>
+public delegate void Callback();

@@ -1,0 +1,4 @@
+/// <summary>
+/// A notification carrying the object it is about.
+/// </summary>
+public delegate void CallbackObject(object obj);

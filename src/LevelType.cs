@@ -1,0 +1,8 @@
+/// <summary>
+/// Kind of a level.
+/// </summary>
+public enum LevelType
+{
+    Campaign,
+    Survival
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Resources of a level.
+/// </summary>
+public enum ResourceType
+{
+    Credits,
+    Argellium
+}
