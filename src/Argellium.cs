@@ -41,7 +41,7 @@ public class Argellium : MonoBehaviour
 					if (crip.GetComponent<CreepFinal>().stealedArgellium < crip.GetComponent<CreepFinal>().argelliumCount)
 					{
 						SetTarget(crip.GetComponent<CreepFinal>());
-						// Sets the creep's stolen count to 1 and turns it toward the goal.
+						// Adds the unit to the creep's stolen count and turns it toward the goal.
 						// CreepMotionLand then replans that route from the creep's current
 						// position.
 						crip.GetComponent<CreepFinal>().StealArgellium(1);

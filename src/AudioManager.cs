@@ -68,10 +68,20 @@ public class AudioManager : MonoSingleton<AudioManager>
 
     public void PlayMusic(AudioClip clip)
     {
+        if (audioSource.clip == clip && audioSource.isPlaying)
+            return;
+        audioSource.clip = clip;
+        audioSource.loop = true;
+        audioSource.volume = musicVolume;
+        audioSource.Play();
     }
 
+    /// <summary>
+    /// Level scenes, which hold a LevelEntry, get the level music; every other scene the menu music.
+    /// </summary>
     public void OnLevelWasLoaded(int level)
     {
+        PlayMusic(FindObjectOfType(typeof(LevelEntry)) != null ? LevelMusic : MenuMusic);
     }
 
     void Update()
@@ -86,10 +96,29 @@ public class AudioManager : MonoSingleton<AudioManager>
 
     public void OnMusicVolumeChanged(float newVolume, bool record)
     {
+        musicVolume = newVolume;
+        if (audioSource)
+            audioSource.volume = musicVolume;
+        if (record)
+        {
+            PlayerPrefs.SetFloat("Music_Volume", musicVolume);
+            PlayerPrefs.Save();
+        }
     }
 
+    /// <summary>
+    /// Game sounds follow at once through VolumeManager, which counts 0..100.
+    /// </summary>
     public void OnSoundVolumeChanged(float newValue, bool record)
     {
+        soundVolume = newValue;
+        if (MonoSingleton<VolumeManager>.isInstantinated)
+            MonoSingleton<VolumeManager>.instance.gameVolume = (int)(soundVolume * 100f);
+        if (record)
+        {
+            PlayerPrefs.SetFloat("Sound_Volume", soundVolume);
+            PlayerPrefs.Save();
+        }
     }
 
     void OnApplicationQuit()

@@ -253,9 +253,7 @@ public class BioGun : GunTrigger
                     ActiveTarget[0].Hit(attack);
                     if (BioTargets.Count > 0)
                     {
-                        // The loop stops at Count - 1, so the last creep in BioTargets is not hit
-                        // in this tick.
-                        for (int i = 0; i < BioTargets.Count - 1; i++)
+                        for (int i = 0; i < BioTargets.Count; i++)
                         {
                             BioTargets[i].Hit(attack);
                         }

@@ -176,8 +176,8 @@ public class CreepBase : GUIDObject
 	/// <param name="count"></param>
 	public void StealArgellium(int count)
 	{
-		// Overwrites rather than adds, so the count becomes exactly the given value.
-		_stealedArgellium = count;
+		// Adds to what the creep already carries, so a unit picked up on the way is counted too.
+		_stealedArgellium += count;
 	}
 
 	/// <summary>

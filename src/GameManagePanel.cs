@@ -24,6 +24,7 @@ public class GameManagePanel : MonoBehaviour {
 		UIEventListener.Get(ButtonFastSpeed).onClick += OnButtonFastSpeedClick;
 		UIEventListener.Get(ButtonCrycraven).onClick += OnButtonCrycravenClick;
 		UIEventListener.Get(ButtonSettings).onClick += OnButtonSettingsClick;
+		UIEventListener.Get(ButtonShop).onClick += OnButtonShopClick;
 		// Calling both handlers at start forces normal speed and running state, so the buttons and
 		// Time.timeScale agree from the first frame.
 		OnButtonNormalSpeedClick(ButtonNormalSpeed);
@@ -43,9 +44,8 @@ public class GameManagePanel : MonoBehaviour {
 	{
 		doButtonAction(ButtonPlay, ButtonPause, currentGameSpeed);
 		
-		// The cast binds before the multiplication, so the stored float is truncated first and
-		// then scaled, e.g. 50.7 gives 5000.
-		VolumeManager.instance.gameVolume = (int) PlayerPrefs.GetFloat("Sound_Volume", 50) * 100;
+		// The stored volume (0..1) is scaled to VolumeManager's 0..100 before it is truncated.
+		VolumeManager.instance.gameVolume = (int) (PlayerPrefs.GetFloat("Sound_Volume", 50) * 100);
 	}
 	
 	public void OnButtonPauseClick(GameObject button)
@@ -82,5 +82,6 @@ public class GameManagePanel : MonoBehaviour {
 	
 	public void OnButtonShopClick (GameObject button) 
 	{
+		GUIManager.Get().ShopPanel.Show();
 	}
 }

@@ -180,7 +180,12 @@ public class UpgradePanel : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Refreshes the prices while a platform is shown, so the upgrade price turns red and back.
+    /// </summary>
     private void onCreditsAmountChanged(Resource resource)
     {
+        if (resource.Type == ResourceType.Credits && platform != null)
+            SetLabels();
     }
 }

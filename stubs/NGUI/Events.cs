@@ -109,3 +109,16 @@ public class TweenAlpha : MonoBehaviour
             enabled = false;
     }
 }
+
+/// <summary>Sends functionName to target when its object is clicked, as a scene wires a button.</summary>
+public class UIButtonMessage : MonoBehaviour
+{
+    public GameObject target;
+    public string functionName;
+
+    void OnClick()
+    {
+        if (target != null)
+            target.SendMessage(functionName, gameObject, SendMessageOptions.DontRequireReceiver);
+    }
+}

@@ -138,12 +138,19 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public float volume = 1f;
+        [SerializeField]
+        float m_Volume = 1f;
         public bool loop;
         public float time;
         internal bool playing;
 
         public bool isPlaying { get { return playing; } }
+
+        public float volume
+        {
+            get { return m_Volume; }
+            set { m_Volume = Mathf.Clamp01(value); }
+        }
 
         public void Play()
         {

@@ -81,6 +81,15 @@ namespace UnityEngine
         {
             return FindObjectOfType(typeof(T)) as T;
         }
+
+        public static T[] FindObjectsOfType<T>() where T : Object
+        {
+            var list = new System.Collections.Generic.List<T>();
+            foreach (GameObject go in EngineHost.objects.ToArray())
+                if (go.IsLive && go.activeInHierarchy)
+                    list.AddRange(go.GetComponents<T>());
+            return list.ToArray();
+        }
     }
 
     public class ScriptableObject : Object
