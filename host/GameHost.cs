@@ -19,7 +19,6 @@ namespace Host
         };
 
         internal readonly Prefabs Prefabs;
-        readonly Func<string, string> output;
         GameObject pressed;
 
         /// <summary>A fresh player: no objects, PlayerPrefs in memory until UseFile is called.</summary>
@@ -27,6 +26,7 @@ namespace Host
         {
             EngineHost.Reset();
             EngineHost.EchoLog = echo;
+            Touching(null, Vector2.zero);
             foreach (string group in SoundGroups)
                 MasterAudio.CreateSoundGroup(group, Build.Clip(group, 0.4f));
             Prefabs = new Prefabs();
@@ -37,6 +37,7 @@ namespace Host
         public void Start(string scene = "ProjectEntry")
         {
             SceneManager.LoadScene(scene);
+            EngineHost.Frame();
             EngineHost.Frame();
         }
 
@@ -117,6 +118,7 @@ namespace Host
                     EngineHost.DestroyNow(go);
             Time.timeScale = 1f;
             SceneManager.LoadScene(scene);
+            EngineHost.Frame();
             EngineHost.Frame();
         }
 
@@ -300,6 +302,10 @@ namespace Host
                 foreach (PlatformGround platform in UnityEngine.Object.FindObjectsOfType<PlatformGround>())
                     platforms.Add(platform.name + "=" + (platform.isEmpty ? "-" : platform.Gun.name + (platform.Gun.isReady ? "" : "(closed)")));
                 sb.AppendLine("platforms: " + string.Join(", ", platforms));
+                CameraControl rig = UnityEngine.Object.FindObjectOfType<CameraControl>();
+                if (rig != null)
+                    sb.AppendFormat(CultureInfo.InvariantCulture, "camera: pivot {0} | yaw {1:F1} | height {2:F1}\n", rig.transform.position,
+                        rig.transform.eulerAngles.y, rig.CameraTransform.localPosition.y);
             }
             var map = UnityEngine.Object.FindObjectOfType<CampaignMenu>();
             if (map != null)

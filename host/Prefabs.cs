@@ -52,8 +52,8 @@ namespace Host
             ricochet.AddComponent<ParticleDestructorByChilds>();
             Obj("spark", ricochet.transform);
             explosion = Obj("Explosion");
-            explosion.AddComponent<ParticleDestructorByChilds>();
-            Obj("flash", explosion.transform);
+            explosion.AddComponent<ParticleEmitter>();
+            explosion.AddComponent<ParticleDestructorByTimer>();
             explosion.AddComponent<PlaySoundOnStart>().Sound = "explosion";
             creepDeath = Obj("CreepDeath");
             var debris = creepDeath.AddComponent<CreepExplosion>();
@@ -74,13 +74,18 @@ namespace Host
             creepMarker.width = 20;
         }
 
-        CreepBase Creep<TMotion>(string name, bool flying) where TMotion : CreepMotion
+        CreepBase Creep<TMotion>(string name, bool flying, float hp, float speed, int bounty, int carries) where TMotion : CreepMotion
         {
             GameObject go = Obj(name);
             go.AddComponent<SphereCollider>().radius = 0.5f;
             go.AddComponent<TMotion>();
             var creep = go.AddComponent<CreepFinal>();
             creep.flying = flying;
+            creep.hp = hp;
+            creep.moveSpeed = speed;
+            creep.turnSpeed = 2f;
+            creep.bounty = bounty;
+            creep.argelliumCount = carries;
             creep.SpiderPrebaf = remains;
             creep.EffectDie = creepDeath;
             creep.CreepMarkerPrefab = creepMarker;
@@ -99,18 +104,8 @@ namespace Host
 
         void Creeps()
         {
-            Chinch = Creep<CreepMotionLand>("chinch_01_prefab", false);
-            Chinch.hp = 6f;
-            Chinch.moveSpeed = 1.5f;
-            Chinch.turnSpeed = 2f;
-            Chinch.bounty = 10;
-            Chinch.argelliumCount = 2;
-            Fly = Creep<CreepMotionFly>("fly_01_prefab", true);
-            Fly.hp = 5f;
-            Fly.moveSpeed = 2f;
-            Fly.turnSpeed = 2f;
-            Fly.bounty = 15;
-            Fly.argelliumCount = 1;
+            Chinch = Creep<CreepMotionLand>("chinch_01_prefab", false, 6f, 1.5f, 10, 2);
+            Fly = Creep<CreepMotionFly>("fly_01_prefab", true, 5f, 2f, 15, 1);
         }
 
         T Gun<T>(string name, GunName gunName, float attack, float range, float rate, int cost, bool ground, bool air) where T : GunBase

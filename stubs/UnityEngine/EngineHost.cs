@@ -45,6 +45,12 @@ namespace UnityEngine
         /// <summary>Forgets every object, scene and setting: a fresh player with in-memory PlayerPrefs.</summary>
         public static void Reset()
         {
+            foreach (GameObject go in objects)
+            {
+                foreach (Component c in go.m_Components)
+                    c.m_Destroyed = true;
+                go.m_Destroyed = true;
+            }
             objects = new List<GameObject>();
             behaviours = new List<MonoBehaviour>();
             tickers = new List<Component>();
