@@ -22,14 +22,22 @@ class Play
     public static Play Level(string scene)
     {
         var play = new Play();
-        play.Do("load " + scene, "wait 2");
+        play.Do("load " + scene);
+        play.AnswerNotices();
+        return play;
+    }
+
+    /// <summary>Answers the starting notices, then starts the game if they left it paused.</summary>
+    public void AnswerNotices()
+    {
+        Play play = this;
+        play.Do("wait 2");
         foreach (string button in new[] { "ButtonTutorialCancel", "ButtonWeaponOk", "ButtonAbilityOk" })
             if (GameObject.Find(button) != null)
                 play.Do("click " + button);
         play.Do("wait 1.2");
         if (Time.timeScale < 0.01f)
             play.Do("click ButtonPlay");
-        return play;
     }
 
     public string Do(params string[] commands)
@@ -70,4 +78,31 @@ class Play
     }
 
     public static CreepBase[] Creeps { get { return UnityEngine.Object.FindObjectsOfType<CreepBase>(); } }
+}
+
+/// <summary>Level set-ups for the rule tests: no more waves, and creeps put where a test needs them.</summary>
+static class Arena
+{
+    public static void StopWaves()
+    {
+        LevelWaves.get.StopAllCoroutines();
+        foreach (CreepBase creep in Play.Creeps)
+            UnityEngine.Object.Destroy(creep.gameObject);
+        EngineHost.Frame();
+    }
+
+    /// <summary>A creep standing still where it is put.</summary>
+    public static CreepBase Creep(Play play, bool flying, Vector3 at, float hp = 100f)
+    {
+        CreepBase prefab = flying ? play.Host.Prefabs.Fly : play.Host.Prefabs.Chinch;
+        var creep = (CreepBase)UnityEngine.Object.Instantiate(prefab, at, Quaternion.identity);
+        creep.creepMotion.enabled = false;
+        creep.hp = hp;
+        return creep;
+    }
+
+    public static CreepBase[] Targets(GunBase gun)
+    {
+        return (CreepBase[])typeof(GunTrigger).GetField("ActiveTarget", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(gun);
+    }
 }
