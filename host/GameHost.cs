@@ -41,7 +41,7 @@ namespace Host
             EngineHost.Frame();
         }
 
-        /// <summary>Runs one device command and returns what it printed; false in Quit when it ends the run.</summary>
+        /// <summary>Runs one device command and returns what it printed.</summary>
         public string Run(string line)
         {
             var sb = new StringBuilder();
@@ -75,14 +75,14 @@ namespace Host
                     if (Press(a[1], sb))
                     {
                         EngineHost.Frame();
-                        Release(sb);
+                        Release(a[1], sb);
                     }
                     break;
                 case "press":
                     Press(a[1], sb);
                     break;
                 case "release":
-                    Release(sb);
+                    Release(a[1], sb);
                     break;
                 case "drag":
                     Drag(a[1], a[2], sb);
@@ -174,7 +174,8 @@ namespace Host
             return true;
         }
 
-        void Release(StringBuilder sb)
+        /// <summary>Lifts the finger over NAME: the pressed object is released, and clicked if NAME is where it was pressed.</summary>
+        void Release(string name, StringBuilder sb)
         {
             if (pressed == null)
             {
@@ -183,8 +184,9 @@ namespace Host
             }
             GameObject target = pressed;
             pressed = null;
+            GameObject over = GameObject.Find(name);
             target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-            if (target)
+            if (target && over != null && TouchTarget(over) == target)
                 target.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
             Touching(null, UICamera.lastTouchPosition);
             EngineHost.Frame();
