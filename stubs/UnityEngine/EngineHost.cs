@@ -19,7 +19,7 @@ namespace UnityEngine
         internal static List<Camera> cameras = new List<Camera>();
         static List<Coroutine> coroutines = new List<Coroutine>();
         static List<Object> pendingDestroy = new List<Object>();
-        static Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
         static Phase phase;
         internal static int deferDepth;
         internal static bool assetMode;
@@ -337,7 +337,7 @@ namespace UnityEngine
 
         internal static MethodInfo FindMethod(Type type, string name)
         {
-            string key = type.FullName + "::" + name;
+            var key = (type, name);
             MethodInfo found;
             if (methodCache.TryGetValue(key, out found))
                 return found;
