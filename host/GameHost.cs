@@ -218,14 +218,10 @@ namespace Host
             Vector3 point;
             if (!OnScreen(targetName, sb, out point))
                 return;
-            GameObject target = Interface(name, sb);
-            if (target == null)
+            if (!Press(name, sb))
                 return;
+            GameObject target = pressed;
             Vector2 finger = new Vector2(point.x, point.y - 150f);
-            pressed = target;
-            Touching(target, ButtonPoint);
-            target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-            EngineHost.Frame();
             Vector2 last = ButtonPoint;
             for (int i = 1; i <= 16; i++)
             {
