@@ -41,11 +41,12 @@ public class Argellium : MonoBehaviour
 					if (crip.GetComponent<CreepFinal>().stealedArgellium < crip.GetComponent<CreepFinal>().argelliumCount)
 					{
 						SetTarget(crip.GetComponent<CreepFinal>());
-						// Adds the unit to the creep's stolen count and turns it toward the goal.
-						// CreepMotionLand then replans that route from the creep's current
-						// position.
+						// Adds the unit to the creep's stolen count. A walking creep turns toward the
+						// goal and CreepMotionLand replans that route from its current position; a
+						// flying creep keeps its route, which goes on to the goal after the mine.
 						crip.GetComponent<CreepFinal>().StealArgellium(1);
-						crip.GetComponent<CreepMotionLand>()._status = CreepMotionStatus.GoToGoal;
+						if (crip.GetComponent<CreepMotionLand>())
+							crip.GetComponent<CreepMotionLand>()._status = CreepMotionStatus.GoToGoal;
 						break;
 					}
 				}

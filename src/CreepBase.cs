@@ -109,6 +109,8 @@ public class CreepBase : GUIDObject
 	/// <param name="damage">Урон</param>
 	public void Hit(float damage)
 	{
+		if (hp <= 0)
+			return;
 		hp -= damage;
 		if (hp <= 0)
 		{

@@ -199,7 +199,8 @@ public class JobTests
     public void Job14_WinSavesProgressAndOpensTheNextLevel()
     {
         var play = new Play("Campaign");
-        play.Do("click Slot_Level_A01", "click ButtonPopupPlay", "wait 3",
+        // Won past 64 s of play, where a clock summed in single precision stops while paused.
+        play.Do("wait 25", "click Slot_Level_A01", "click ButtonPopupPlay", "wait 3",
             "click ButtonTutorialCancel", "click ButtonWeaponOk", "click ButtonAbilityOk",
             "drag 0_MachineGun Platform_01", "drag 0_MachineGun Platform_02");
         Assert.True(play.Until(() => Play.Shown("PanelLevelWin"), 80));

@@ -40,6 +40,41 @@ public class LevelRuleTests
     }
 
     [Fact]
+    public void Creep_HitAgainInTheFrameItDiesPaysItsBountyOnce()
+    {
+        var play = Play.Level("Level_A02");
+        Arena.StopWaves();
+        CreepBase creep = Arena.Creep(play, false, new Vector3(20, 0, -8), 10f);
+        LevelRuntimeBalance.get.CreepsAlive = 2;
+        int credits = Play.Credits;
+        creep.Hit(10f);
+        creep.Hit(5f);
+        play.Do("wait 0.1");
+        Assert.Equal(credits + creep.bounty, Play.Credits);
+        Assert.Equal(1, LevelRuntimeBalance.get.CreepsAlive);
+    }
+
+    [Fact]
+    public void Argellium_AFlyingCreepTakesAUnitWalkingHome()
+    {
+        var play = Play.Level("Level_A02");
+        Arena.StopWaves();
+        Vector3 at = new Vector3(8, 0, 0);
+        CreepBase carrier = Arena.Creep(play, false, at);
+        carrier.argelliumCount = 1;
+        carrier.StealArgellium(Play.One<ArgelliumMine>().StealArgellium(carrier));
+        play.Do("wait 1");
+        var unit = carrier.GetComponentInChildren<Argellium>();
+        CreepBase flyer = Arena.Creep(play, true, at);
+        flyer.transform.parent = Play.Find("Waves").transform;
+        carrier.Hit(1000f);
+        play.Do("wait 1");
+        Assert.Equal(1, flyer.stealedArgellium);
+        Assert.Same(flyer.transform, unit.transform.parent);
+        Assert.False(Play.Logged("Exception"));
+    }
+
+    [Fact]
     public void GunTargeting_KindsCarriersFirstFreeSlotAndLeavingTarget()
     {
         var play = Play.Level("Level_A17");

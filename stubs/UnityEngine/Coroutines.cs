@@ -17,7 +17,7 @@ namespace UnityEngine
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
         internal int m_ResumeFrame;
-        internal float m_ResumeTime;
+        internal double m_ResumeTime;
         internal bool m_Done;
         internal readonly List<Coroutine> m_Waiters = new List<Coroutine>();
     }

@@ -465,7 +465,7 @@ namespace UnityEngine
                     co.m_ResumeFrame = Time.frameCount;
                 var wait = current as WaitForSeconds;
                 if (wait != null)
-                    co.m_ResumeTime = Time.time + wait.m_Seconds;
+                    co.m_ResumeTime = Time.m_Time + wait.m_Seconds;
                 if (child != null)
                     co.m_ResumeFrame = Time.frameCount;
                 return;
@@ -510,7 +510,7 @@ namespace UnityEngine
                 else if (which != Phase.Coroutines)
                     ready = false;
                 else if (w is WaitForSeconds)
-                    ready = Time.time >= co.m_ResumeTime;
+                    ready = Time.m_Time >= co.m_ResumeTime;
                 else if (w is Coroutine)
                     ready = ((Coroutine)w).m_Done;
                 else if (w is AsyncOperation)

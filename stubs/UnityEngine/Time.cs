@@ -7,14 +7,18 @@ namespace UnityEngine
         public static float timeScale = 1f;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
-        public static float time { get; private set; }
-        public static float realtimeSinceStartup { get; private set; }
+        public static float time { get { return (float)m_Time; } }
+        public static float realtimeSinceStartup { get { return (float)m_Realtime; } }
         public static int frameCount { get; private set; }
+
+        // Summed in double precision, as Unity keeps its clocks, and handed out as floats.
+        internal static double m_Time, m_Realtime;
 
         internal static void Reset()
         {
             timeScale = 1f;
-            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0f;
+            deltaTime = unscaledDeltaTime = 0f;
+            m_Time = m_Realtime = 0d;
             frameCount = 0;
         }
 
@@ -23,8 +27,8 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = step;
             deltaTime = step * timeScale;
-            time += deltaTime;
-            realtimeSinceStartup += step;
+            m_Time += deltaTime;
+            m_Realtime += step;
         }
     }
 
