@@ -12,12 +12,6 @@ namespace Host
 {
     public class GameHost
     {
-        static readonly string[] SoundGroups =
-        {
-            "explosion", "clicks", "mg_start", "mg_loop", "mg_stop", "flame_start", "flame_loop", "flame_stop",
-            "bio_shoot", "laser_shoot", "missile_shoot", "blaster_shoot",
-        };
-
         internal readonly Prefabs Prefabs;
         GameObject pressed;
 
@@ -27,8 +21,6 @@ namespace Host
             EngineHost.Reset();
             EngineHost.EchoLog = echo;
             Touching(null, Vector2.zero);
-            foreach (string group in SoundGroups)
-                MasterAudio.CreateSoundGroup(group, Build.Clip(group, 0.4f));
             Prefabs = new Prefabs();
             Scenes.Register(Prefabs);
         }
@@ -171,6 +163,16 @@ namespace Host
             Touching(target, ButtonPoint);
             target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
             EngineHost.Frame();
+            // The left button goes down for a frame where the interface's camera sees the object; the
+            // interface already holds the touch, so the world takes no tap.
+            GameObject ngui = GameObject.Find("NGUICamera");
+            if (ngui != null)
+            {
+                Vector3 point = ngui.GetComponent<Camera>().WorldToScreenPoint(target.transform.position);
+                EngineHost.SetMouse(point, true, false);
+                EngineHost.Frame();
+                EngineHost.SetMouse(point, false, false);
+            }
             return true;
         }
 
@@ -282,7 +284,7 @@ namespace Host
             EngineHost.Frame();
         }
 
-        /// <summary>The scene, time, resources, wave, creeps, platforms, map, music and the panels shown with their labels.</summary>
+        /// <summary>The scene, time, resources, wave, creeps, platforms, map, music, the panels shown with their labels and the sounds playing.</summary>
         public string State()
         {
             var sb = new StringBuilder();
@@ -327,6 +329,11 @@ namespace Host
                 panels.Add(panel.name + " [" + string.Join("; ", labels) + "]");
             }
             sb.AppendLine("panels: " + string.Join(", ", panels));
+            var sounds = new List<string>();
+            foreach (AudioObject sound in UnityEngine.Object.FindObjectsOfType<AudioObject>())
+                if (sound.IsPlaying)
+                    sounds.Add(string.Format(CultureInfo.InvariantCulture, "{0} {1:0.##}", sound.name.Replace("(Clone)", ""), sound.audio.volume));
+            sb.AppendLine("sounds: " + string.Join(", ", sounds));
             return sb.ToString();
         }
     }

@@ -82,6 +82,7 @@ namespace Host
             missile.ArrowTurret = Obj("ArrowMissile", ui);
             missile.GunGridContainer = gui.GunPanel.ButtonsContainer;
             missile.BlackSprite = prefabs.BlackSprite;
+            InterfaceCamera(root);
             return root;
         }
 

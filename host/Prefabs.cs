@@ -1,6 +1,6 @@
 // The prefab assets the scenes refer to, built as code: one per gun class and an upgrade, a
 // ground and a flying creep, four abilities, the argellium unit, the interface of a level and
-// blank effects carrying the effect scripts.
+// blank effects carrying the effect scripts, and a variation object for each sound group.
 using System.Collections.Generic;
 using UnityEngine;
 using static Host.Build;
@@ -9,6 +9,12 @@ namespace Host
 {
     class Prefabs
     {
+        static readonly string[] SoundGroups =
+        {
+            "explosion", "clicks", "mg_start", "mg_loop", "mg_stop", "flame_start", "flame_loop", "flame_stop",
+            "bio_shoot", "laser_shoot", "missile_shoot", "blaster_shoot",
+        };
+
         public readonly List<GunBase> Guns = new List<GunBase>();
         public readonly List<AbilitiesBase> Abilities = new List<AbilitiesBase>();
         public readonly List<LevelBase> Levels = new List<LevelBase>();
@@ -22,6 +28,7 @@ namespace Host
         {
             EngineHost.BuildAssets(() =>
             {
+                Sounds();
                 Effects();
                 Creeps();
                 GunPrefabs();
@@ -37,6 +44,19 @@ namespace Host
                     Levels.Add(data.CreateBase(this));
                 UILevel = Interface.CreateLevelInterface(this);
             });
+        }
+
+        /// <summary>What a Master Audio group holds: an AudioSource with the clip, kept in line with the volumes by AudioObject.</summary>
+        void Sounds()
+        {
+            foreach (string group in SoundGroups)
+            {
+                var variation = Add<SoundGroupVariation>(group);
+                variation.VarAudio = variation.gameObject.AddComponent<AudioSource>();
+                variation.VarAudio.clip = Clip(group, 0.4f);
+                variation.gameObject.AddComponent<AudioObject>().type = group == "clicks" ? AudioObject.AudioObjectType.InterfaceSound : AudioObject.AudioObjectType.GameSound;
+                MasterAudio.CreateSoundGroup(group, variation);
+            }
         }
 
         void Effects()

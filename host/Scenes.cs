@@ -84,6 +84,7 @@ namespace Host
             menu.SettingsPanel = SettingsPanel("PanelSettings", root.transform);
             menu.CampaignScene = SceneName.Campaign;
             menu.SurvivalScene = SceneName.Survival;
+            InterfaceCamera(root);
         }
 
         static void Collector(Prefabs prefabs)
@@ -126,6 +127,7 @@ namespace Host
             popup.LevelSprite = Sprite("LevelSprite", popup.Root.transform);
             popup.LevelTitle = Label("LevelTitle", popup.Root.transform);
             menu.levelPopupMenu = popup;
+            InterfaceCamera(root);
         }
 
         static readonly Vector3[] PlatformPositions =

@@ -45,7 +45,7 @@ public class AudioObject : MonoBehaviour
         if (gameManageObject != null) _gameManagePanel = gameManageObject.GetComponent<GameManagePanel>();
 
         _visible = true;
-        audio.volume = MonoSingleton<VolumeManager>.instance.gameVolume;
+        audio.volume = 0.01f * MonoSingleton<VolumeManager>.instance.gameVolume;
     }
 
     private void Update () {
@@ -86,7 +86,7 @@ public class AudioObject : MonoBehaviour
             if (_gameManagePanel.currentGameSpeed < 0.5f) {
                 audio.volume = 0;
             } else if (_gameManagePanel.currentGameSpeed >= 0.5f) {
-                audio.volume = MonoSingleton<VolumeManager>.instance.gameVolume;
+                audio.volume = 0.01f * MonoSingleton<VolumeManager>.instance.gameVolume;
             }
         }
     }

@@ -270,10 +270,26 @@ public class JobTests
         AudioSource music = Play.One<AudioManager>().audio;
         Assert.Equal("MenuMusic", music.clip.name);
         Assert.Equal(0.25f, music.volume, 3);
-        play.Do("click ButtonCampaign", "wait 2", "click Slot_Level_A01", "click ButtonPopupPlay", "wait 3");
+        play.Do("click ButtonCampaign");
+        Assert.True(Sounding("clicks", 0.5f));
+        play.Do("wait 2", "click Slot_Level_A01", "click ButtonPopupPlay", "wait 3");
         Assert.Equal("LevelMusic", music.clip.name);
         play.Do("click ButtonTutorialCancel", "click ButtonWeaponOk", "click ButtonAbilityOk", "click ButtonPause", "click ButtonPlay");
         Assert.Equal(50, VolumeManager.get.gameVolume);
+
+        play.Do("drag 0_MachineGun Platform_01", "wait 1.5");
+        Arena.Creep(play, false, Play.Platform("Platform_01").transform.position + new Vector3(0, 0, -2), 1e6f);
+        play.Do("click ButtonSettings", "slide SliderSound 0.2", "click ButtonSettingsOK");
+        Assert.True(play.Until(() => Sounding("mg_loop", 0.2f), 3));
+        play.Do("click ButtonSettings", "slide SliderSound 0.7", "click ButtonSettingsOK");
+        Assert.True(play.Until(() => Sounding("mg_loop", 0.7f), 3));
+        play.Do("click ButtonPause");
+        Assert.True(Sounding("mg_loop", 0f));
+    }
+
+    static bool Sounding(string group, float volume)
+    {
+        return Object.FindObjectsOfType<AudioObject>().Any(s => s.name == group + "(Clone)" && s.IsPlaying && Mathf.Abs(s.audio.volume - volume) < 0.001f);
     }
 
     [Fact]
@@ -287,7 +303,7 @@ public class JobTests
         Assert.NotNull(debris.GetComponentInChildren<Rigidbody>());
         Assert.NotNull(Play.Find("CreepRemains(Clone)"));
         play.Do("drag AirStrike Platform_05");
-        Assert.True(play.Until(() => Object.FindObjectsOfType<SoundGroupVariation>().Any(v => v.name == "explosion"), 2));
+        Assert.True(play.Until(() => Object.FindObjectsOfType<SoundGroupVariation>().Any(v => v.name == "explosion(Clone)"), 2));
         play.Do("wait 3");
         Assert.True(debris == null);
         Transform arrow = Play.Find("ArrowBase").transform;

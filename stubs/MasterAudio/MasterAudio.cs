@@ -1,5 +1,5 @@
-// Stand-in for the Master Audio plug-in: sound groups registered by name play their clip on an
-// AudioSource under the given transform; nothing is heard.
+// Stand-in for the Master Audio plug-in: a sound group registered by name plays by cloning its
+// variation object under the given transform; nothing is heard.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -21,15 +21,15 @@ public class PlaySoundResult
 
 public class MasterAudio : MonoBehaviour
 {
-    static readonly Dictionary<string, AudioClip> groups = new Dictionary<string, AudioClip>();
+    static readonly Dictionary<string, SoundGroupVariation> groups = new Dictionary<string, SoundGroupVariation>();
     static readonly List<KeyValuePair<Transform, SoundGroupVariation>> playing = new List<KeyValuePair<Transform, SoundGroupVariation>>();
 
     public static bool AppIsShuttingDown;
 
     /// <summary>What the Master Audio prefab's groups hold in a scene.</summary>
-    public static void CreateSoundGroup(string groupName, AudioClip clip)
+    public static void CreateSoundGroup(string groupName, SoundGroupVariation variation)
     {
-        groups[groupName] = clip;
+        groups[groupName] = variation;
     }
 
     public static PlaySoundResult PlaySound(string groupName)
@@ -39,28 +39,19 @@ public class MasterAudio : MonoBehaviour
 
     public static PlaySoundResult PlaySound3DAtTransform(string groupName, Transform sourceTrans)
     {
-        AudioClip clip;
-        if (groupName == null || !groups.TryGetValue(groupName, out clip))
+        SoundGroupVariation original;
+        if (groupName == null || !groups.TryGetValue(groupName, out original))
             return null;
-        playing.RemoveAll(p => p.Value == null || !p.Value.VarAudio.isPlaying && Finish(p.Value));
-        var go = new GameObject(groupName);
+        playing.RemoveAll(p => p.Value == null);
+        var variation = (SoundGroupVariation)Instantiate(original);
         if (sourceTrans != null)
         {
-            go.transform.parent = sourceTrans;
-            go.transform.localPosition = Vector3.zero;
+            variation.transform.parent = sourceTrans;
+            variation.transform.localPosition = Vector3.zero;
         }
-        SoundGroupVariation variation = go.AddComponent<SoundGroupVariation>();
-        variation.VarAudio = go.AddComponent<AudioSource>();
-        variation.VarAudio.clip = clip;
         variation.VarAudio.Play();
         playing.Add(new KeyValuePair<Transform, SoundGroupVariation>(sourceTrans, variation));
         return new PlaySoundResult { SoundPlayed = true, ActingVariation = variation };
-    }
-
-    static bool Finish(SoundGroupVariation variation)
-    {
-        Destroy(variation.gameObject);
-        return true;
     }
 
     public static void StopAllSoundsOfTransform(Transform sourceTrans)
@@ -71,6 +62,7 @@ public class MasterAudio : MonoBehaviour
     static bool Stop(SoundGroupVariation variation)
     {
         variation.VarAudio.Stop();
-        return Finish(variation);
+        Destroy(variation.gameObject);
+        return true;
     }
 }

@@ -533,13 +533,7 @@ namespace UnityEngine
             Input.BeginFrame();
 
             phase = Phase.Start;
-            foreach (MonoBehaviour mb in behaviours.ToArray())
-            {
-                if (mb.m_Destroyed || mb.m_Started || !mb.m_Enabled || !mb.gameObject.activeInHierarchy)
-                    continue;
-                mb.m_Started = true;
-                Invoke(mb, "Start");
-            }
+            StartPending();
 
             phase = Phase.Physics;
             Physics.Step();
@@ -553,6 +547,8 @@ namespace UnityEngine
 
             phase = Phase.Coroutines;
             RunCoroutines(Phase.Coroutines);
+            // What Update and coroutines instantiated starts before the end of the frame, as in Unity.
+            StartPending();
 
             phase = Phase.Late;
             CallAll("LateUpdate");
@@ -569,6 +565,17 @@ namespace UnityEngine
                 DoLoad();
             Purge();
             phase = Phase.Idle;
+        }
+
+        static void StartPending()
+        {
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+            {
+                if (mb.m_Destroyed || mb.m_Started || !mb.m_Enabled || !mb.gameObject.activeInHierarchy)
+                    continue;
+                mb.m_Started = true;
+                Invoke(mb, "Start");
+            }
         }
 
         static void CallAll(string name)
