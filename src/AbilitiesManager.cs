@@ -36,36 +36,36 @@ public static class AbilitiesManager
     }
 
     /// <summary>
-    /// Bought charges are spent before free ones; an unknown name or zero stock changes nothing,
-    /// but the prefs are still written.
+    /// Free charges, which are not kept past the level, are spent before bought ones; an unknown
+    /// name or zero stock changes nothing, but the prefs are still written.
     /// </summary>
     public static void Decrease(string ability)
     {
         switch(ability)
         {
             case "AirStrike":
-                if (BoughtAbilities.AirStrike > 0)
-                    BoughtAbilities.AirStrike--;
-                else if (FreeAbilities.AirStrike > 0)
+                if (FreeAbilities.AirStrike > 0)
                     FreeAbilities.AirStrike--;
+                else if (BoughtAbilities.AirStrike > 0)
+                    BoughtAbilities.AirStrike--;
                 break;
             case "ElectricStorm":
-                if (BoughtAbilities.ElectricStorm > 0)
-                    BoughtAbilities.ElectricStorm--;
-                else if (FreeAbilities.ElectricStorm > 0)
+                if (FreeAbilities.ElectricStorm > 0)
                     FreeAbilities.ElectricStorm--;
+                else if (BoughtAbilities.ElectricStorm > 0)
+                    BoughtAbilities.ElectricStorm--;
                 break;
             case "SniperShot":
-                if (BoughtAbilities.SniperShot > 0)
-                    BoughtAbilities.SniperShot--;
-                else if (FreeAbilities.SniperShot > 0)
+                if (FreeAbilities.SniperShot > 0)
                     FreeAbilities.SniperShot--;
+                else if (BoughtAbilities.SniperShot > 0)
+                    BoughtAbilities.SniperShot--;
                 break;
             case "OrbitalStrike":
-                if (BoughtAbilities.OrbitalStrike > 0)
-                    BoughtAbilities.OrbitalStrike--;
-                else if (FreeAbilities.OrbitalStrike > 0)
+                if (FreeAbilities.OrbitalStrike > 0)
                     FreeAbilities.OrbitalStrike--;
+                else if (BoughtAbilities.OrbitalStrike > 0)
+                    BoughtAbilities.OrbitalStrike--;
                 break;
         }
 

@@ -147,6 +147,8 @@ public class AbilityPanel : MonoBehaviour
         //сразу обновить количество его способностей в кнопке
         abilityButton.Amount.text = GetAbilityAmount(abilityName).ToString();
         abilities.Add(abilityButton);        
+        if (GetAbilityAmount(abilityName) == 0)
+            ActivateAbility(abilityButton, false);
 
         // The name is set after the button is added; the lookup finds the entry just created by
         // its GameObject.

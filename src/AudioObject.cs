@@ -80,12 +80,12 @@ public class AudioObject : MonoBehaviour
                 _visible = !_visible;
             }
         }
-        // This runs after the visibility step, so the game-speed rule decides the final
-        // audio.volume each frame.
+        // This runs after the visibility step: the game-speed rule decides the final audio.volume
+        // each frame, but leaves a sound that is out of view silent.
         if (_gameManagePanel != null) {
             if (_gameManagePanel.currentGameSpeed < 0.5f) {
                 audio.volume = 0;
-            } else if (_gameManagePanel.currentGameSpeed >= 0.5f) {
+            } else if (_visible && _gameManagePanel.currentGameSpeed >= 0.5f) {
                 audio.volume = 0.01f * MonoSingleton<VolumeManager>.instance.gameVolume;
             }
         }

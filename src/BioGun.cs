@@ -70,6 +70,16 @@ public class BioGun : GunTrigger
     }
     void OnBeginAction()
     {
+        // OnEndAction releases the beam sprites, so a begin after an end makes them again.
+        if (shootSprites == null)
+        {
+            shootSprites = new Sprite[ShootProps.Length];
+            for (int i = 0; i < ShootProps.Length; i++)
+            {
+                shootSprites[i] = MonoSingleton<GunSpriteManager>.get.SpriteMgr.AddSprite(ShootProps[i].gameObject, 0f, 0f, Vector2.zero, new Vector2(ShootSpriteCoords.width, ShootSpriteCoords.height), false);
+                shootSprites[i].hidden = true;
+            }
+        }
         Particles = GetComponentsInChildren<ParticleEmitter>();
         // Coroutines are started by name so that OnEndAction can stop them by the same strings.
         StartCoroutine("OnUpdateAction");
@@ -85,8 +95,7 @@ public class BioGun : GunTrigger
 
         MasterAudio.StopAllSoundsOfTransform(transform);
 
-        // shootSprites is set to null below and only refilled in Awake, so a later begin action
-        // would fail in OnUpdateAction on shootSprites.Length.
+        // shootSprites is set to null below; OnBeginAction makes the sprites again.
         StartCoroutine(RotateChildRingToZero());
 
         for (int i = 0; i < ShootProps.Length; i++)
@@ -284,9 +293,8 @@ public class BioGun : GunTrigger
 
         tmp.rotation = Quaternion.Slerp(tmp.rotation, Quaternion.LookRotation(
             ActiveTarget[0].creepMotion.targetPoint.position - tmp.position), Time.deltaTime * RotationSpeed);
-        // Only the yaw is compared and with no wrap, so angles close to 0 and 360 count as far
-        // apart.
-        _isAngleTarget = Mathf.Abs(q.eulerAngles.y - muzzleTransform.eulerAngles.y) < ShootTargetAngle;
+        // Only the yaw is compared, across the 0/360 wrap.
+        _isAngleTarget = Mathf.Abs(Mathf.DeltaAngle(q.eulerAngles.y, muzzleTransform.eulerAngles.y)) < ShootTargetAngle;
     }
     IEnumerator RotateChildRingToZero()
     {

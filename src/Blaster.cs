@@ -151,8 +151,8 @@ public class Blaster : GunTrigger
 
         muzzleTransform.rotation = Quaternion.Slerp(muzzleTransform.rotation, _destinationBarrelRotation, Time.deltaTime * RotationSpeed);
 
-        // Only the yaw is compared and with no wrap-around at 0 and 360 degrees.
-        float _diffraction = Mathf.Abs(_destinationBarrelRotation.eulerAngles.y - muzzleTransform.eulerAngles.y);
+        // Only the yaw is compared, across the wrap at 0 and 360 degrees.
+        float _diffraction = Mathf.Abs(Mathf.DeltaAngle(_destinationBarrelRotation.eulerAngles.y, muzzleTransform.eulerAngles.y));
         if (_diffraction < ShootTargetAngle)
         {
             _isAngleTarget = true;

@@ -96,7 +96,7 @@ public class CameraControl : MonoSingleton<CameraControl>
         targetDragPosition = this.transform.position;
         // Rotation and height start as already reached, so LateUpdate does nothing until a gesture
         // changes a target.
-        this.targetRotationY = this.currentRotationY = this.transform.eulerAngles.y;
+        this.targetRotationY = this.currentRotationY = Mathf.DeltaAngle(0f, this.transform.eulerAngles.y);
         targetHeightPosition = CameraTransform.localPosition;
         
         // Horizontal ground at world height 0; every drag and gizmo ray is projected onto it.
@@ -236,7 +236,7 @@ public class CameraControl : MonoSingleton<CameraControl>
             this.currentRotationY = Mathf.LerpAngle(
                 this.currentRotationY, this.targetRotationY, this.rotateLerpSpeed * Time.deltaTime);
             this.transform.eulerAngles = new Vector3(
-                this.transform.rotation.x, this.currentRotationY, this.transform.rotation.z);
+                this.transform.eulerAngles.x, this.currentRotationY, this.transform.eulerAngles.z);
         }
 
         if (this.CameraTransform.localPosition != targetHeightPosition)

@@ -212,7 +212,7 @@ public class CameraControlOld : MonoBehaviour
                     _rotationLerpY -= 360f;
                 }
 
-                transform.eulerAngles = new Vector3(transform.rotation.x, _rotationLerpY, transform.rotation.z);
+                transform.eulerAngles = new Vector3(transform.eulerAngles.x, _rotationLerpY, transform.eulerAngles.z);
                 _isRotateState = true;
 			}
 			

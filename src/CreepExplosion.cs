@@ -39,7 +39,7 @@ public class CreepExplosion : MonoBehaviour
 			var x = Random.Range(minForce, maxForce);
 			if (Random.value >= 0.5f)
 			{
-				x -= x;
+				x = -x;
 			}
 
 			// y is never changed afterwards, so every part is thrown upward.
@@ -48,7 +48,7 @@ public class CreepExplosion : MonoBehaviour
 			var z = Random.Range(minForce, maxForce);
 			if (Random.value >= 0.5f)
 			{
-				z -= z;
+				z = -z;
 			}
 
 			rigidbody.AddForce(new Vector3(x, y, z), ForceMode.Impulse);

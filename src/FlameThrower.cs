@@ -278,6 +278,8 @@ public class FlameThrower : GunTrigger
 							{
 								CreepBase _creep = TargetsBurn[i].GetComponent <CreepBase>();
 								TargetsBurn.Remove(_creep);
+								_creep.OnDie -= _OnCreepDie;
+								i--;
 							}
 							else if(TargetsBurn[i]!= null)
 							{
@@ -319,9 +321,8 @@ public class FlameThrower : GunTrigger
 		lookAt.eulerAngles = new Vector3(rotX, lookAt.eulerAngles.y, lookAt.eulerAngles.z);
 		muzzleTransform.rotation = lookAt;
 		
-		// Compares yaw before and after the assignment. With rotX clamped this can differ from the
-		// target bearing, so it works as a settle test rather than aim accuracy.
-		_isAngleTarget = Mathf.Abs(lookAt.eulerAngles.y - muzzleTransform.eulerAngles.y) < ShootTargetAngle;
+		// Compares the muzzle's yaw with the bearing to the target, across the 0/360 wrap.
+		_isAngleTarget = Mathf.Abs(Mathf.DeltaAngle(Quaternion.LookRotation(ActiveTarget[0].transform.position - muzzleTransform.position).eulerAngles.y, muzzleTransform.eulerAngles.y)) < ShootTargetAngle;
 	}
 	
 	private void ToParcticle(bool stat)

@@ -100,10 +100,9 @@ public class GUIManager : MonoBehaviour
         MessagePanel.SetActive(true);
         MessagePanel.GetComponentInChildren<UILabel>().text = messageText;
         MessagePanel.SetActive(false);
-        // Stopping by name does not stop a coroutine started from an enumerator, so an earlier
-        // message's hide can still run.
+        // Started by name so that stopping by name cancels an earlier message's hide.
         StopCoroutine("showMessageRoutine");
-        StartCoroutine(showMessageRoutine());
+        StartCoroutine("showMessageRoutine");
     }
 
     private IEnumerator showMessageRoutine()

@@ -42,11 +42,14 @@ public class GameInfoPanel : MonoBehaviour {
 		// 0.7 gives 1 section (8 px).
 		int sections = Mathf.CeilToInt(ARG_SECTIONS_COUNT * modifier);
 		
-		// At zero the sprite is hidden rather than given zero width; later non-zero updates only
-		// change the width and never reactivate it.
+		// At zero the sprite is hidden rather than given zero width; a later non-zero update shows
+		// it again.
 		if (sections == 0)
 			NGUITools.SetActive(SpriteArgillium.gameObject, false);
 		else
+		{
+			NGUITools.SetActive(SpriteArgillium.gameObject, true);
 			SpriteArgillium.width = ARG_SECTION_WIDTH * sections;
+		}
 	}
 }

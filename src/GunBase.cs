@@ -159,7 +159,7 @@ public class GunBase : GUIDObject
         while (muzzleTransform.rotation != Quaternion.identity)
         {
             muzzleTransform.rotation = Quaternion.Slerp(muzzleTransform.rotation, Quaternion.identity,Time.deltaTime * 5f);
-            _isAngleTarget = Mathf.Abs(Vector3.zero.y - muzzleTransform.eulerAngles.y) < 5f;
+            _isAngleTarget = Mathf.Abs(Mathf.DeltaAngle(Vector3.zero.y, muzzleTransform.eulerAngles.y)) < 5f;
             if (_isAngleTarget)
                 break;
             yield return null;

@@ -92,7 +92,7 @@ public class GunDragControl : MonoBehaviour
             {
                 // With several candidates the choice is kept until the cursor has moved more than
                 // GlueForceRadius from it, which stops flicker between neighbours.
-                if (_lastNearestPlatform == null || Vector3.Distance(_lastRayPoint, _lastNearestPlatform.transform.position) > GlueForceRadius)
+                if (_lastNearestPlatform == null || Vector3.Distance(rayPoint, _lastNearestPlatform.transform.position) > GlueForceRadius)
                 {
                     _lastNearestPlatform = GetNearestPlatform();
                     _lastRayPoint = rayPoint;

@@ -59,6 +59,15 @@ public class LaserTower : GunTrigger
 
     void OnBeginAction()
     {
+        if (shootSprites == null)
+        {
+            shootSprites = new Sprite[ShootProps.Length];
+            for (int i = 0; i < ShootProps.Length; i++)
+            {
+                shootSprites[i] = MonoSingleton<GunSpriteManager>.get.SpriteMgr.AddSprite(ShootProps[i].gameObject, 0.0f, 0.0f, new Vector2(ShootSpriteCoords.x, ShootSpriteCoords.y), new Vector2(ShootSpriteCoords.width, ShootSpriteCoords.height), false);
+                shootSprites[i].hidden = true;
+            }
+        }
         StartCoroutine("OnUpdateAction");
     }
 
@@ -70,8 +79,7 @@ public class LaserTower : GunTrigger
         soundResult = null;
         MasterAudio.StopAllSoundsOfTransform(transform);
 
-        // Sprites are released here and the array is nulled, so OnBeginAction does not rebuild
-        // them; a later begin would index a null array.
+        // Sprites are released here and the array is nulled; OnBeginAction makes them again.
         for (int i = 0; i < ShootProps.Length; i++)
         {
             MonoSingleton<GunSpriteManager>.get.SpriteMgr.RemoveSprite(shootSprites[i]);

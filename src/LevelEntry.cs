@@ -9,14 +9,14 @@ public class LevelEntry : MonoBehaviour
 
     void Awake()
     {
-        // An unknown GUID logs an error and destroys this object, but Awake still runs to the end
-        // with a null LevelBase.
+        // An unknown GUID logs an error and destroys this object, and the level is not set up.
         LevelBase = MonoSingleton<LevelCollector>.Get().GetLevelByGUID(LevelGuid);
 
         if (LevelBase == null)
         {
             Debug.LogError(string.Format("Level prefab not found, guid: {0}", LevelGuid));
             Destroy(gameObject);
+            return;
         }
 
         // create singletons

@@ -58,10 +58,8 @@ public class LevelRuntimeBalance : MonoSingleton<LevelRuntimeBalance>
     private void onArgelliumAmountChanged(Resource resource)
     {
         // пси тута, что проигрыш при 0 аргелиума
-        if (resource.Type == ResourceType.Argellium && resource.CurrentAmount <= 0)
+        if (!levelEnded && resource.Type == ResourceType.Argellium && resource.CurrentAmount <= 0)
         {
-            // levelEnded is set right away, but this handler does not read it, so another drop to
-            // 0 starts the lose sequence again.
             StartCoroutine(LoseLevel());
             levelEnded = true;
         }

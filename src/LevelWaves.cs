@@ -58,6 +58,7 @@ public class LevelWaves : MonoSingleton<LevelWaves>
             } else {
                 foreach (SpawnTarget spawnTarget in spawnAirTargets) {
                     SpawnCreep(wave.Creep, spawnTarget);
+                    MonoSingleton<LevelRuntimeBalance>.get.CreepsAlive++;
                 }
             }
 

@@ -88,6 +88,16 @@ public class MachineGun : GunTrigger
         // Emitters are collected at activation and reused by ToParcticle; ToParcticle before this
         // would fail on a null array.
         Particles = GetComponentsInChildren(typeof(ParticleEmitter));
+        // OnEndAction releases the tracer sprites, so a begin after an end makes them again.
+        if (shootSprites == null)
+        {
+            shootSprites = new Sprite[ShootProps.Length];
+            for (int i = 0; i < ShootProps.Length; i++)
+            {
+                shootSprites[i] = MonoSingleton<GunSpriteManager>.get.SpriteMgr.AddSprite(ShootProps[i].gameObject, 0.0f, 0.0f, Vector2.zero, new Vector2(ShootSpriteCoords.width, ShootSpriteCoords.height), false);
+                shootSprites[i].hidden = true;
+            }
+        }
         StartCoroutine("OnUpdateAction");
     }
 
@@ -284,9 +294,9 @@ public class MachineGun : GunTrigger
        
         muzzleTransform.rotation = Quaternion.Slerp(muzzleTransform.rotation, fromRotation, Time.deltaTime * RotationSpeed);
 
-        // Compares only yaw; firing begins once the muzzle is within ShootTargetAngle degrees.
-        // Angles near the 0/360 wrap can read as far apart.
-        _isAngleTarget = (Mathf.Abs(fromRotation.eulerAngles.y - muzzleTransform.eulerAngles.y) < ShootTargetAngle) ? true : false;
+        // Compares only yaw, across the 0/360 wrap; firing begins once the muzzle is within
+        // ShootTargetAngle degrees.
+        _isAngleTarget = (Mathf.Abs(Mathf.DeltaAngle(fromRotation.eulerAngles.y, muzzleTransform.eulerAngles.y)) < ShootTargetAngle) ? true : false;
         
     }
 

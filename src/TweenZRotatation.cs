@@ -21,7 +21,7 @@ public class TweenZRotatation : MonoBehaviour {
     void Update() {
         // The progress fraction is clamped to 0..1; a zero duration makes the rotation snap
         // straight to the end angle.
-        float factor = Mathf.Clamp01((Time.time - startTime) / duration);
+        float factor = duration > 0f ? Mathf.Clamp01((Time.time - startTime) / duration) : 1f;
 
         z = Mathf.Lerp(from.z, to.z, factor);
         mTrans.localRotation = Quaternion.Euler(0, 0, z);

@@ -34,6 +34,11 @@ public class UpgradePanel : MonoBehaviour
         MonoSingleton<ResourceManager>.Get().AddResourceChangedDelegate(this.onCreditsAmountChanged);
     }
 
+    void OnDestroy()
+    {
+        InputContext.InputContextChanged -= new InputContextChangedDelegate(OnInputContextChanged);
+    }
+
     /// <summary>
     /// Shows the range, prices and panel for the given platform; in the tutorial it advances step 3
     /// to step 4.

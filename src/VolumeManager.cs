@@ -134,8 +134,8 @@ public class VolumeManager : MonoSingleton<VolumeManager>
 
     #region Save
     public void Save () {
-        // Writes to the same keys Awake reads.
-        PlayerPrefs.SetInt("TowryReload__Settings_GameVolume", this.gameVolume);
+        // Writes to the same keys Awake reads; in pause mode the game volume from before the pause.
+        PlayerPrefs.SetInt("TowryReload__Settings_GameVolume", _pauseMode ? _cachedPausedGameVolume : this.gameVolume);
         PlayerPrefs.SetInt("TowryReload__Settings_InterfaceVolume", this.interfaceVolume);
         PlayerPrefs.SetInt("TowryReload__Settings_MusicVolume", this.musicVolume);
     }

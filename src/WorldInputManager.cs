@@ -177,9 +177,9 @@ public class WorldInputManager : MonoBehaviour
             go.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
         }
 
-        // The fall-through object receives every notification as well, even when go is null; Awake
-        // sets it to this object if none is assigned.
-        if (fallThrough != null)
+        // The fall-through object receives every notification as well, even when go is null, but
+        // only once when it is go itself; Awake sets it to this object if none is assigned.
+        if (fallThrough != null && fallThrough != go)
         {
             // Notify the global fall-through handler
             fallThrough.SendMessage(funcName, obj, SendMessageOptions.DontRequireReceiver);
@@ -305,7 +305,7 @@ public class WorldInputManager : MonoBehaviour
 
         // Double-check if the hovered object has changed.
         // If the highlight has changed, we need to update it 
-        if (mHover != null && mHover != hoveredObject)
+        if (mHover != hoveredObject)
         {
             Highlight(mHover, false);
             mHover = hoveredObject;
@@ -381,7 +381,7 @@ public class WorldInputManager : MonoBehaviour
                 touch.phase = MouseOrTouchPhase.PressBegan;
                 touch.totalDelta = Vector2.zero;
             }
-            else if (input.phase == TouchPhase.Moved)
+            else if (input.phase == TouchPhase.Moved || input.phase == TouchPhase.Stationary)
             {
                 touch.delta = input.position - touch.pos;
                 touch.phase = MouseOrTouchPhase.PressMoved;

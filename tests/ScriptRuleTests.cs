@@ -48,18 +48,18 @@ public class ScriptRuleTests
     }
 
     [Fact]
-    public void AbilitiesManager_SpendsBoughtBeforeFreeAndSavesBought()
+    public void AbilitiesManager_SpendsFreeBeforeBoughtAndSavesBought()
     {
         EngineHost.Reset();
         PlayerPrefs.SetInt("AirStrike", 1);
         LevelRuntimeBalance.get.levelBase = Level(SceneName.Level_A01);
         AbilitiesManager.LoadAbilities();
         AbilitiesManager.Decrease("AirStrike");
-        Assert.Equal(0, AbilitiesManager.BoughtAbilities.AirStrike);
-        Assert.Equal(1, AbilitiesManager.FreeAbilities.AirStrike);
-        AbilitiesManager.Decrease("AirStrike");
-        AbilitiesManager.Decrease("AirStrike");
         Assert.Equal(0, AbilitiesManager.FreeAbilities.AirStrike);
+        Assert.Equal(1, PlayerPrefs.GetInt("AirStrike"));
+        AbilitiesManager.Decrease("AirStrike");
+        AbilitiesManager.Decrease("AirStrike");
+        Assert.Equal(0, AbilitiesManager.BoughtAbilities.AirStrike);
         AbilitiesManager.Add(new AbilitiesPack(3, 0, 0, 2));
         Assert.Equal(3, PlayerPrefs.GetInt("AirStrike"));
         Assert.Equal(2, PlayerPrefs.GetInt("OrbitalStrike"));
