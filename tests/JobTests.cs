@@ -89,6 +89,10 @@ public class JobTests
         Assert.Equal(1, LevelRuntimeBalance.get.CurrentWave);
         Assert.NotEmpty(Play.Creeps);
         Assert.True(bar.GetChild(0).localPosition.x > before);
+
+        play = Play.Level("Level_A05");
+        Assert.True(play.Until(() => Play.Creeps.Any(c => c.flying), 30));
+        Assert.Equal(Play.Creeps.Length, LevelRuntimeBalance.get.CreepsAlive);
     }
 
     [Fact]
@@ -217,6 +221,8 @@ public class JobTests
         Vector3 position = rig.position;
         play.Do("mouse-drag 640 300 440 300");
         Assert.True(rig.position.x > position.x + 1f);
+        play.Do("mouse-drag 640 300 650 300 right", "wait 2");
+        Assert.Equal(30f, rig.eulerAngles.y, 1);
         Vector3 height = Play.Find("MainCamera").transform.localPosition;
         play.Do("mouse-drag 640 300 700 400 right", "wait 1");
         Assert.NotEqual(0f, rig.eulerAngles.y);
@@ -301,6 +307,7 @@ public class JobTests
         play.Do("wait 0.1");
         GameObject debris = Play.Find("CreepDeath(Clone)");
         Assert.NotNull(debris.GetComponentInChildren<Rigidbody>());
+        Assert.Contains(debris.GetComponentsInChildren<Rigidbody>(), part => part.velocity.x < 0f || part.velocity.z < 0f);
         Assert.NotNull(Play.Find("CreepRemains(Clone)"));
         play.Do("drag AirStrike Platform_05");
         Assert.True(play.Until(() => Object.FindObjectsOfType<SoundGroupVariation>().Any(v => v.name == "explosion(Clone)"), 2));

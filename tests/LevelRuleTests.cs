@@ -111,6 +111,57 @@ public class LevelRuleTests
     }
 
     [Fact]
+    public void FlameThrower_FiresOnlyOnceItFacesTheTarget()
+    {
+        var play = Play.Level("Level_A17");
+        Arena.StopWaves();
+        play.Do("drag 1_FlameThrower Platform_01", "wait 1.5");
+        GunBase flame = Play.Platform("Platform_01").Gun;
+        ParticleEmitter nozzle = flame.GetComponentInChildren<ParticleEmitter>();
+        CreepBase creep = Arena.Creep(play, false, flame.transform.position + new Vector3(0, 0, -2), 1e6f);
+        Assert.True(play.Until(() => Arena.Targets(flame)[0] == creep, 1));
+        Assert.DoesNotContain(Object.FindObjectsOfType<SoundGroupVariation>(), sound => sound.name == "flame_start(Clone)");
+        Assert.True(play.Until(() => nozzle.emit, 2));
+    }
+
+    [Theory]
+    [InlineData("0_MachineGun")]
+    [InlineData("2_BioGun")]
+    [InlineData("3_Laser")]
+    public void Guns_AnActionBegunAgainAfterItsEndStillFires(string button)
+    {
+        var play = Play.Level("Level_A17");
+        Arena.StopWaves();
+        play.Do("drag " + button + " Platform_01", "wait 1.5");
+        GunBase gun = Play.Platform("Platform_01").Gun;
+        gun.OnEndGunAction();
+        gun.OnBeginGunAction();
+        CreepBase creep = Arena.Creep(play, false, gun.transform.position + new Vector3(0, 0, -2), 1e6f);
+        play.Do("wait 2");
+        Assert.True(creep.hp < 1e6f);
+        Assert.Equal(0, EngineHost.ExceptionCount);
+    }
+
+    [Fact]
+    public void WorldInput_HoverAndAFingerHeldStillPressesOnce()
+    {
+        var play = Play.Level("Level_A02");
+        Arena.StopWaves();
+        Heard platform = Play.Find("Platform_01").AddComponent<Heard>();
+        play.Do("tap Platform_01");
+        Assert.Contains("OnHover True", platform.Said);
+        platform.Said.Clear();
+        Vector2 at = Camera.main.WorldToScreenPoint(platform.transform.position);
+        foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Stationary, TouchPhase.Stationary, TouchPhase.Ended })
+        {
+            EngineHost.SetTouches(new[] { new Touch { fingerId = 0, position = at, phase = phase } });
+            EngineHost.Frame();
+        }
+        EngineHost.SetTouches(null);
+        Assert.Equal(new[] { "OnWorldPress True", "OnWorldPress False" }, platform.Said);
+    }
+
+    [Fact]
     public void WinWaitsForTheLastWaveAndLoseComesAtZeroArgellium()
     {
         var play = Play.Level("Level_A02");
@@ -196,6 +247,17 @@ public class LevelRuleTests
         Assert.Null(Play.Find("AirStrike(Clone)"));
         Assert.Null(Play.Find("AbilityAim(Clone)"));
         Assert.Equal(1, AbilitiesManager.FreeAbilities.AirStrike);
+    }
+
+    [Fact]
+    public void Ability_WithNoChargesStartsDisabled()
+    {
+        var play = new Play();
+        play.Host.Prefabs.Levels[1].Amount.ElectricStorm = 0;
+        play.Do("load Level_A02");
+        play.AnswerNotices();
+        Assert.False(Play.Find("ElectricStorm").GetComponent<BoxCollider>().enabled);
+        Assert.True(Play.Find("AirStrike").GetComponent<BoxCollider>().enabled);
     }
 
     [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Host;
 using UnityEngine;
@@ -105,4 +106,14 @@ static class Arena
     {
         return (CreepBase[])typeof(GunTrigger).GetField("ActiveTarget", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(gun);
     }
+}
+
+/// <summary>Records the world input messages that reach its object.</summary>
+class Heard : MonoBehaviour
+{
+    public readonly List<string> Said = new List<string>();
+
+    void OnHover(bool over) { Said.Add("OnHover " + over); }
+
+    void OnWorldPress(bool pressed) { Said.Add("OnWorldPress " + pressed); }
 }
