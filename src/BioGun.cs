@@ -27,7 +27,7 @@ public class BioGun : GunTrigger
     [HideInInspector()]
     public List<CreepBase> BioTargets = new List<CreepBase>();
     GameObject BioRadius;
-    Transform tmp;
+    Transform childRing;
     Component[] Particles;
     PlaySoundResult soundResult;
     float _timeshot;
@@ -53,7 +53,7 @@ public class BioGun : GunTrigger
 
         // Child that turns with the target during attack and is eased back to identity when the
         // action ends.
-        tmp = transform.FindChild("_Dynamic/ChildRing");
+        childRing = transform.FindChild("_Dynamic/ChildRing");
         shootSprites = new Sprite[ShootProps.Length];
         for (int i = 0; i < ShootProps.Length; i++)
         {
@@ -291,8 +291,8 @@ public class BioGun : GunTrigger
             = Quaternion.Slerp(muzzleTransform.rotation, Quaternion.LookRotation(
                 ActiveTarget[0].transform.position - muzzleTransform.position), Time.deltaTime * RotationSpeed);
 
-        tmp.rotation = Quaternion.Slerp(tmp.rotation, Quaternion.LookRotation(
-            ActiveTarget[0].creepMotion.targetPoint.position - tmp.position), Time.deltaTime * RotationSpeed);
+        childRing.rotation = Quaternion.Slerp(childRing.rotation, Quaternion.LookRotation(
+            ActiveTarget[0].creepMotion.targetPoint.position - childRing.position), Time.deltaTime * RotationSpeed);
         // Only the yaw is compared, across the 0/360 wrap.
         _isAngleTarget = Mathf.Abs(Mathf.DeltaAngle(q.eulerAngles.y, muzzleTransform.eulerAngles.y)) < ShootTargetAngle;
     }
@@ -300,10 +300,10 @@ public class BioGun : GunTrigger
     {
         // Quaternion == holds when the rotations are almost equal, so the loop ends once the ring
         // is close enough to identity.
-        while (tmp.rotation != Quaternion.identity)
+        while (childRing.rotation != Quaternion.identity)
         {
-            tmp.rotation = Quaternion.Slerp(tmp.rotation, Quaternion.identity, Time.deltaTime * 5f);
-            if (tmp.rotation == Quaternion.identity)
+            childRing.rotation = Quaternion.Slerp(childRing.rotation, Quaternion.identity, Time.deltaTime * 5f);
+            if (childRing.rotation == Quaternion.identity)
                 break;
             yield return null;
         }

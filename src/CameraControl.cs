@@ -84,7 +84,7 @@ public class CameraControl : MonoSingleton<CameraControl>
         WorldEventListener.Get(this.gameObject).onWorldEndDrag += OnCameraEndDrag;
         WorldEventListener.Get(this.gameObject).onWorldDrag += OnCameraDrag;
         WorldEventListener.Get(this.gameObject).onWorldRotate += OnCameraRotateHorizontal;
-        WorldEventListener.Get(this.gameObject).onWorldPinch += OnCameraRotateVerical;
+        WorldEventListener.Get(this.gameObject).onWorldPinch += OnCameraChangeHeight;
 
         _camera = CameraTransform.GetComponent<Camera>();
 
@@ -212,7 +212,7 @@ public class CameraControl : MonoSingleton<CameraControl>
     /// Changes the camera height.
     /// </summary>
     /// <param name="delta">Delta Pinch.</param>
-    public void OnCameraRotateVerical(GameObject go, float delta)
+    public void OnCameraChangeHeight(GameObject go, float delta)
     {
         // Negative pinch delta raises the camera toward the top position, positive lowers it; zero
         // leaves the target unchanged.

@@ -122,9 +122,9 @@ public class CameraControlOld : MonoBehaviour
 
                 // start raycasting between rayPlane.
                 Ray raycast = _camera.ScreenPointToRay(_cachedTouchHit);                
-                float raycastEpsilon = 0;
-                _groundPlane.Raycast(raycast, out raycastEpsilon);					
-                _cachedRaycastHit = raycast.GetPoint(raycastEpsilon);                
+                float raycastDistance = 0;
+                _groundPlane.Raycast(raycast, out raycastDistance);					
+                _cachedRaycastHit = raycast.GetPoint(raycastDistance);                
 
                 // RayCast callback handling
                 RaycastHit hit;
@@ -155,11 +155,11 @@ public class CameraControlOld : MonoBehaviour
                 }
 
                 var raycast = _camera.ScreenPointToRay(touchPos);
-                float raycastEpsilon = 0;
+                float raycastDistance = 0;
 
                 // start raycasting between rayPlane.
-                _groundPlane.Raycast(raycast, out raycastEpsilon);
-                var hit = raycast.GetPoint(raycastEpsilon);
+                _groundPlane.Raycast(raycast, out raycastDistance);
+                var hit = raycast.GetPoint(raycastDistance);
 
                 if (!_dragLockEnabled)
                 {

@@ -163,9 +163,9 @@ public class LaserTower : GunTrigger
         // effect.
         if (creep.transform.Find("LaserHit") == null)
         {
-            var tmp = Instantiate(LaserEffect, creep.creepMotion.targetPoint.position, creep.transform.rotation);
-            tmp.name = "LaserHit";
-            (tmp as GameObject).transform.parent = creep.transform;
+            var laserHit = Instantiate(LaserEffect, creep.creepMotion.targetPoint.position, creep.transform.rotation);
+            laserHit.name = "LaserHit";
+            (laserHit as GameObject).transform.parent = creep.transform;
         }
     }
 

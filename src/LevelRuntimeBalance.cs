@@ -111,10 +111,10 @@ public class LevelRuntimeBalance : MonoSingleton<LevelRuntimeBalance>
         LevelWinPanel winPanel = guiManager.LevelWinPanel;
         guiManager.GunPanel.gameObject.SetActive(false);
         winPanel.Show();
-        StartCoroutine(QQ(winPanel));
+        StartCoroutine(LockOKButtonRoutine(winPanel));
     }
 
-    IEnumerator QQ(LevelWinPanel winPanel)
+    IEnumerator LockOKButtonRoutine(LevelWinPanel winPanel)
     {
         // The OK button's collider stays off for one frame so the click that caused the win cannot
         // press it.

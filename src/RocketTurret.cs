@@ -101,11 +101,11 @@ public class RocketTurret : GunTrigger
         }
     }
 
-    void RocketShot(Transform tmp)
+    void RocketShot(Transform prop)
     {
-        GameObject tmpRocket = (GameObject)Instantiate(Missile, tmp.position, muzzleTransform.rotation);
+        GameObject rocket = (GameObject)Instantiate(Missile, prop.position, muzzleTransform.rotation);
 
-        tmpRocket.GetComponent<MissileRacket>().AttackTarget(ActiveTarget[0], attack);
+        rocket.GetComponent<MissileRacket>().AttackTarget(ActiveTarget[0], attack);
 
         if (!string.IsNullOrEmpty(Sounds.ShootSound))
         {

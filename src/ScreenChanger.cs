@@ -29,7 +29,6 @@ public class ScreenChanger : MonoSingleton<ScreenChanger> {
 	
 	public bool changeSceneIsRunning;
 	private bool showTransScene;
-	private bool curst;
 
 	private void Awake()
 	{
