@@ -185,7 +185,6 @@ public class Argellium : MonoBehaviour
 
     void OnDieTarget(object sender)
     {
-        var creep = sender as CreepBase;
         // Unsubscribes before retargeting, so the dead creep's OnDie no longer calls this handler.
         target.OnDie -= OnDieTarget;
         SetTarget(null);

@@ -203,12 +203,10 @@ public class CampaignMenu : MonoBehaviour
 
     public bool IsArabic(string strCompare)
     {
-        char[] chts = strCompare.ToCharArray();
-        foreach (char cht in chts)
+        foreach (char cht in strCompare)
         {
-            int at1 = cht;
             // Character codes 1575 to 1609 count as Arabic letters here.
-            if (at1 >= 1575 && at1 <= 1609)
+            if (cht >= 1575 && cht <= 1609)
                 return true;
         }
         return false;

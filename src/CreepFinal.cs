@@ -37,7 +37,7 @@ public class CreepFinal : CreepBase
 			// lookup fails.
 			transform.FindChild("_shadow").gameObject.SetActive(false);
 		}
-		var effectDie = (GameObject)Instantiate(EffectDie , gameObject.transform.position , gameObject.transform.rotation);
+		Instantiate(EffectDie , gameObject.transform.position , gameObject.transform.rotation);
 		if(UseRemains)
 			ExplosionRemains();
 		OnDie -= OnCreepDie;

@@ -23,7 +23,6 @@ public class GunDragControl : MonoBehaviour
 
     private List<PlatformBase> _platforms = new List<PlatformBase>();
     private PlatformBase _lastNearestPlatform = null;
-    private Vector3 _lastRayPoint;
 
     private bool _dragInitialized = false;
 
@@ -95,7 +94,6 @@ public class GunDragControl : MonoBehaviour
                 if (_lastNearestPlatform == null || Vector3.Distance(rayPoint, _lastNearestPlatform.transform.position) > GlueForceRadius)
                 {
                     _lastNearestPlatform = GetNearestPlatform();
-                    _lastRayPoint = rayPoint;
                 }
                 this.transform.position = _lastNearestPlatform.transform.position + (Vector3.up * HeightOffset);
             }

@@ -175,7 +175,7 @@ public class GunTrigger : GunBase
 				continue;
 			}
 			
-            if (creep != null && creep != null && Targets[i] != null)
+            if (creep != null && Targets[i] != null)
             {
                 float distanceTarget = Vector3.Distance(creep.position, Targets[i].transform.position);
 

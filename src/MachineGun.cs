@@ -117,9 +117,6 @@ public class MachineGun : GunTrigger
 		}
         shootSprites = null;
 
-        // This result is discarded and does not change any rotation.
-        Quaternion.Euler(Vector3.zero);
-
         // Removes this gun's hit effect from the current target so it does not linger after firing
         // stops.
         if (ActiveTarget[0] != null && ActiveTarget[0].transform.Find(EffectName) != null)
@@ -225,7 +222,7 @@ public class MachineGun : GunTrigger
                     if (ActiveTarget[0] != null && ActiveTarget[0].transform.Find(EffectName) == null && HitEffect != null)
                     {
                         var he = Instantiate(HitEffect, ActiveTarget[0].creepMotion.targetPoint.position, ActiveTarget[0].transform.rotation);
-                        (he as GameObject).name = EffectName;
+                        he.name = EffectName;
                         (he as GameObject).transform.parent = ActiveTarget[0].transform;
                     }
 
@@ -296,7 +293,7 @@ public class MachineGun : GunTrigger
 
         // Compares only yaw, across the 0/360 wrap; firing begins once the muzzle is within
         // ShootTargetAngle degrees.
-        _isAngleTarget = (Mathf.Abs(Mathf.DeltaAngle(fromRotation.eulerAngles.y, muzzleTransform.eulerAngles.y)) < ShootTargetAngle) ? true : false;
+        _isAngleTarget = Mathf.Abs(Mathf.DeltaAngle(fromRotation.eulerAngles.y, muzzleTransform.eulerAngles.y)) < ShootTargetAngle;
         
     }
 

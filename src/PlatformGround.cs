@@ -43,7 +43,7 @@ public class PlatformGround : PlatformBase
         }
         else
         {
-            GUIManager.Get().UpgradePanel.Hide(this);
+            GUIManager.Get().UpgradePanel.Hide(true);
         }
     }
 

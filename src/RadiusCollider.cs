@@ -12,7 +12,7 @@ public class RadiusCollider : MonoBehaviour
  
     void Start ()
     {
-        SphereCollider sphereCollider = gameObject.AddComponent<SphereCollider>() as SphereCollider;
+        SphereCollider sphereCollider = gameObject.AddComponent<SphereCollider>();
         sphereCollider.isTrigger = true;
         sphereCollider.radius = radius;
         // Moving the object to Ignore Raycast stops the trigger sphere from blocking raycasts.

@@ -363,8 +363,7 @@ public class WorldInputManager : MonoBehaviour
             // Raycast into the screen
             if (Raycast(input.position, out lastHit))
             {
-                GameObject current = hoveredObject;
-                touch.current = current;
+                touch.current = hoveredObject;
             }
             else
             {
