@@ -65,9 +65,9 @@ public class CampaignMenu : MonoBehaviour
         {
             ButtonBuyFull.SetActive(true);
             UIEventListener.Get(ButtonBuyFull).onClick += OnBannerBuyButtonClick;
-            // A missing status key reads as 1, and the banner shows only once its scene is Enabled
-            // or Completed.
-            LevelStatus status = (LevelStatus)PlayerPrefs.GetInt(BannerSceneName + "_LevelStatus", 1);
+            // A missing status key reads as Disabled, and the banner shows only once its scene is
+            // Enabled or Completed.
+            LevelStatus status = (LevelStatus)PlayerPrefs.GetInt(BannerSceneName + "_LevelStatus", (int)LevelStatus.Disabled);
             Banner.gameObject.SetActive(status == LevelStatus.Enabled || status == LevelStatus.Completed);
             if (Banner.gameObject.activeSelf)
             {
@@ -103,9 +103,9 @@ public class CampaignMenu : MonoBehaviour
     private void CreateLevelButton(Transform parent, LevelBase levelBase)
     {
         if (levelBase == null) Debug.Log("level base is null");
-        // Status is reloaded from PlayerPrefs on every call, with 1 as the default for levels
-        // never saved.
-        levelBase.LevelStatus = (LevelStatus)PlayerPrefs.GetInt(levelBase.SceneName.ToString() + "_LevelStatus", 1);
+        // Status is reloaded from PlayerPrefs on every call, with Disabled as the default for
+        // levels never saved.
+        levelBase.LevelStatus = (LevelStatus)PlayerPrefs.GetInt(levelBase.SceneName.ToString() + "_LevelStatus", (int)LevelStatus.Disabled);
         // Level_A01 is always playable, even when stored as Disabled.
         if (levelBase.SceneName == SceneName.Level_A01
                 && levelBase.LevelStatus == LevelStatus.Disabled)
@@ -158,7 +158,7 @@ public class CampaignMenu : MonoBehaviour
             var sName = buttonContainer.GetComponent<ButtonContent>().SceneName;
             LevelBase levelBase = MonoSingleton<LevelCollector>.get.GetLevelBySceneName(sName);
 
-            PlayerPrefs.SetInt(sName.ToString() + "_LevelStatus", 2);
+            PlayerPrefs.SetInt(sName.ToString() + "_LevelStatus", (int)LevelStatus.Enabled);
             if (buttonContainer.GetChild(0) != null)
                 DestroyImmediate(buttonContainer.GetChild(0).gameObject);
             CreateLevelButton(buttonContainer, levelBase);
@@ -173,7 +173,7 @@ public class CampaignMenu : MonoBehaviour
         {
             var sName = buttonContainer.GetComponent<ButtonContent>().SceneName;
             LevelBase levelBase = MonoSingleton<LevelCollector>.get.GetLevelBySceneName(sName);
-            PlayerPrefs.SetInt(sName.ToString() + "_LevelStatus", 1);
+            PlayerPrefs.SetInt(sName.ToString() + "_LevelStatus", (int)LevelStatus.Disabled);
             if (buttonContainer.GetChild(0) != null)
                 DestroyImmediate(buttonContainer.GetChild(0).gameObject);
 

@@ -14,7 +14,7 @@ public class GameInfoPanel : MonoBehaviour {
 	private void Awake () 
 	{
 		NGUITools.SetActive(SpriteArgillium.gameObject, true);
-		SpriteArgillium.width = 112;
+		SpriteArgillium.width = ARG_SECTIONS_COUNT * ARG_SECTION_WIDTH;
 	}
 
 	// Use this for initialization

@@ -85,7 +85,7 @@ public class GunDragControl : MonoBehaviour
             if (_platforms.Count == 1)
             {
                 _lastNearestPlatform = _platforms[0];
-                this.transform.position = _platforms[0].transform.position + (Vector3.up * 0.5f);
+                this.transform.position = _platforms[0].transform.position + (Vector3.up * HeightOffset);
             }
             else
             {

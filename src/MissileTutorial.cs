@@ -32,7 +32,7 @@ public class MissileTutorial : MonoBehaviour
                 GameObject go = (GameObject)Instantiate(BlackSprite);
                 go.transform.parent = child;
                 go.transform.localPosition = Vector3.zero;
-                go.transform.localScale = new Vector3(1, 1, 1);
+                go.transform.localScale = Vector3.one;
                 go.name = "block";
                 _blackSprites.Add(go);
             }

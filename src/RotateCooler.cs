@@ -41,7 +41,7 @@ public class RotateCooler : MonoBehaviour
             if (AdminRangeCooler.CoolerStatus)
             {
                 // Rotates around the local z axis at SpeedRotation degrees per second.
-                _RotateTransform.Rotate(new Vector3(0, 0, 1), SpeedRotation * Time.deltaTime);
+                _RotateTransform.Rotate(Vector3.forward, SpeedRotation * Time.deltaTime);
             }
         }
         else

@@ -34,9 +34,9 @@ public class VolumeManager : MonoSingleton<VolumeManager>
 
     private void Awake () {
         // A missing key gives 50.
-        gameVolume = PlayerPrefs.GetInt("TowryReload__Settings_GameVolume", 50);
-        interfaceVolume = PlayerPrefs.GetInt("TowryReload__Settings_InterfaceVolume", 50);
-        musicVolume = PlayerPrefs.GetInt("TowryReload__Settings_MusicVolume", 50);
+        gameVolume = PlayerPrefs.GetInt(PrefsNames.Settings_GameVolume, 50);
+        interfaceVolume = PlayerPrefs.GetInt(PrefsNames.Settings_InterfaceVolume, 50);
+        musicVolume = PlayerPrefs.GetInt(PrefsNames.Settings_MusicVolume, 50);
 
         // Seeding the caches keeps the first Update from pushing values that registration already
         // applied.
@@ -135,9 +135,9 @@ public class VolumeManager : MonoSingleton<VolumeManager>
     #region Save
     public void Save () {
         // Writes to the same keys Awake reads; in pause mode the game volume from before the pause.
-        PlayerPrefs.SetInt("TowryReload__Settings_GameVolume", _pauseMode ? _cachedPausedGameVolume : this.gameVolume);
-        PlayerPrefs.SetInt("TowryReload__Settings_InterfaceVolume", this.interfaceVolume);
-        PlayerPrefs.SetInt("TowryReload__Settings_MusicVolume", this.musicVolume);
+        PlayerPrefs.SetInt(PrefsNames.Settings_GameVolume, _pauseMode ? _cachedPausedGameVolume : this.gameVolume);
+        PlayerPrefs.SetInt(PrefsNames.Settings_InterfaceVolume, this.interfaceVolume);
+        PlayerPrefs.SetInt(PrefsNames.Settings_MusicVolume, this.musicVolume);
     }
     #endregion
 }

@@ -539,7 +539,7 @@ public class WorldInputManager : MonoBehaviour
     float GetAngle(Vector2 pos1, Vector2 pos2)
     {
         Vector2 v1 = pos2 - pos1;
-        Vector2 v2 = new Vector2(1, 0);
+        Vector2 v2 = Vector2.right;
  
         float result = Vector2.Angle(v1, v2);
         if (Vector3.Cross(v1, v2).z > 0)
