@@ -294,8 +294,7 @@ public class GunBase : GUIDObject
     
     public int GetSellPrice()
     {
-        // Selling refunds 70% of cost, rounded: cost 15 gives 11 (10.5 rounds to even, 10), so it
-        // is 10.
+        // Selling refunds 70% of cost, rounded: cost 15 gives 10.5, which rounds to even, 10.
         return Mathf.RoundToInt(cost * 0.7f);
     }
 	
