@@ -152,8 +152,8 @@ public class Blaster : GunTrigger
         muzzleTransform.rotation = Quaternion.Slerp(muzzleTransform.rotation, _destinationBarrelRotation, Time.deltaTime * RotationSpeed);
 
         // Only the yaw is compared, across the wrap at 0 and 360 degrees.
-        float _diffraction = Mathf.Abs(Mathf.DeltaAngle(_destinationBarrelRotation.eulerAngles.y, muzzleTransform.eulerAngles.y));
-        if (_diffraction < ShootTargetAngle)
+        float _yawDifference = Mathf.Abs(Mathf.DeltaAngle(_destinationBarrelRotation.eulerAngles.y, muzzleTransform.eulerAngles.y));
+        if (_yawDifference < ShootTargetAngle)
         {
             _isAngleTarget = true;
         }

@@ -16,12 +16,12 @@ public class UpgradePanel : MonoBehaviour
 
     private PlatformGround platform;
     private UIImageButton upgradeUIButton;
-    private GameObject obj;
+    private GameObject panelObject;
 
     private void Awake()
     {
         // Cached so Hide can still reach the panel through the null check below.
-        this.obj = this.gameObject;
+        this.panelObject = this.gameObject;
 
         upgradeUIButton = UpgradeButton.GetComponent<UIImageButton>();
         UIEventListener.Get(UpgradeButton).onClick += OnUpgradeButtonClick;
@@ -102,9 +102,9 @@ public class UpgradePanel : MonoBehaviour
         if (!hideOnlyRange)
         {
             MonoSingleton<ResourceManager>.Get().RemoveResourceChangedDelegate(this.onCreditsAmountChanged);
-            if (obj != null)
+            if (panelObject != null)
             {
-                MonoSingleton<ScreenChanger>.Get().HidePanel(obj);
+                MonoSingleton<ScreenChanger>.Get().HidePanel(panelObject);
             }
         }
     }
