@@ -54,6 +54,11 @@ public class BioGun : GunTrigger
         // Child that turns with the target during attack and is eased back to identity when the
         // action ends.
         childRing = transform.FindChild("_Dynamic/ChildRing");
+        CreateShootSprites();
+    }
+
+    void CreateShootSprites()
+    {
         shootSprites = new Sprite[ShootProps.Length];
         for (int i = 0; i < ShootProps.Length; i++)
         {
@@ -72,14 +77,7 @@ public class BioGun : GunTrigger
     {
         // OnEndAction releases the beam sprites, so a begin after an end makes them again.
         if (shootSprites == null)
-        {
-            shootSprites = new Sprite[ShootProps.Length];
-            for (int i = 0; i < ShootProps.Length; i++)
-            {
-                shootSprites[i] = MonoSingleton<GunSpriteManager>.get.SpriteMgr.AddSprite(ShootProps[i].gameObject, 0f, 0f, Vector2.zero, new Vector2(ShootSpriteCoords.width, ShootSpriteCoords.height), false);
-                shootSprites[i].hidden = true;
-            }
-        }
+            CreateShootSprites();
         Particles = GetComponentsInChildren<ParticleEmitter>();
         // Coroutines are started by name so that OnEndAction can stop them by the same strings.
         StartCoroutine("OnUpdateAction");

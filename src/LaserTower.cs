@@ -49,6 +49,11 @@ public class LaserTower : GunTrigger
 
         // One sprite per shoot prop, created hidden; OnUpdateAction indexes these by target slot,
         // so ActiveTarget must not be longer than ShootProps.
+        CreateShootSprites();
+    }
+
+    void CreateShootSprites()
+    {
         shootSprites = new Sprite[ShootProps.Length];
         for (int i = 0; i < ShootProps.Length; i++)
         {
@@ -60,14 +65,7 @@ public class LaserTower : GunTrigger
     void OnBeginAction()
     {
         if (shootSprites == null)
-        {
-            shootSprites = new Sprite[ShootProps.Length];
-            for (int i = 0; i < ShootProps.Length; i++)
-            {
-                shootSprites[i] = MonoSingleton<GunSpriteManager>.get.SpriteMgr.AddSprite(ShootProps[i].gameObject, 0.0f, 0.0f, new Vector2(ShootSpriteCoords.x, ShootSpriteCoords.y), new Vector2(ShootSpriteCoords.width, ShootSpriteCoords.height), false);
-                shootSprites[i].hidden = true;
-            }
-        }
+            CreateShootSprites();
         StartCoroutine("OnUpdateAction");
     }
 

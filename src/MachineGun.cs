@@ -67,6 +67,11 @@ public class MachineGun : GunTrigger
         EffectName = "HitGun";
 
        
+        CreateShootSprites();
+    }
+
+    void CreateShootSprites()
+    {
         shootSprites = new Sprite[ShootProps.Length];
         for (int i = 0; i < ShootProps.Length; i++)
         {
@@ -90,14 +95,7 @@ public class MachineGun : GunTrigger
         Particles = GetComponentsInChildren(typeof(ParticleEmitter));
         // OnEndAction releases the tracer sprites, so a begin after an end makes them again.
         if (shootSprites == null)
-        {
-            shootSprites = new Sprite[ShootProps.Length];
-            for (int i = 0; i < ShootProps.Length; i++)
-            {
-                shootSprites[i] = MonoSingleton<GunSpriteManager>.get.SpriteMgr.AddSprite(ShootProps[i].gameObject, 0.0f, 0.0f, Vector2.zero, new Vector2(ShootSpriteCoords.width, ShootSpriteCoords.height), false);
-                shootSprites[i].hidden = true;
-            }
-        }
+            CreateShootSprites();
         StartCoroutine("OnUpdateAction");
     }
 
